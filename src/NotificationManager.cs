@@ -6,7 +6,7 @@ namespace Torritix.Services.SupportAssist.Notification
     using Torritix.Services.SupportAssist.Notification.Command;
     using Torritix.Services.SupportAssist.Persistence.Helpers;
     using Torritix.Services.SupportAssist.UtilityFiles;
-    using Microsoft.Practices.Unity;
+    using Unity;
     using System;
     using System.Diagnostics;
     using System.Management;

@@ -1,6 +1,6 @@
 namespace Torritix.Services.SupportAssist.Notification
 {
-    using Microsoft.Practices.Unity;
+    using Unity;
 
     /// <summary>
     /// This class is used to expose the unity container object

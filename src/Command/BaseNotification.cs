@@ -10,7 +10,7 @@ namespace Torritix.Services.SupportAssist.Notification.Command
     using Torritix.Services.SupportAssist.SupportAssistShared.Resources;
     using Torritix.Services.SupportAssist.UtilityFiles;
     using Torritix.Services.SupportAssist.WorkflowEngine;
-    using Microsoft.Practices.Unity;
+    using Unity;
     using System;
     using System.Diagnostics;
     using System.IO;

@@ -9,7 +9,7 @@ namespace Torritix.Services.SupportAssist.Notification.Command
     using Torritix.Services.SupportAssist.SecurityUtility;
     using Torritix.Services.SupportAssist.SupportAssistUtilities.Utilities;
     using Torritix.Services.SupportAssist.UtilityFiles;
-    using Microsoft.Practices.Unity;
+    using Unity;
     using System;
     using System.Collections.Generic;
     using System.Diagnostics;
