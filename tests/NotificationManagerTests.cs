@@ -1,6 +1,7 @@
 namespace Torritix.Services.SupportAssist.Notification.Tests
 {
     using Torritix.Services.SupportAssist.DomainModel;
+    using System;
     using System.IO;
     using Xunit;
 
@@ -26,7 +27,7 @@ namespace Torritix.Services.SupportAssist.Notification.Tests
             string[] row = clickFeed[1].Split('\t');
             Assert.Equal(new[] { "TAG1234", "Model 7" }, row[..2]);
             Assert.Equal(new[] { "ToastNotification", "WarrantyStatus", "shown", "Notification", "Windows 11", "Unknown", "Pro 64-bit" }, row[4..11]);
-            Assert.Equal(new[] { System.DateTime.Today.AddDays(3).ToString("yyyy-MM-dd"), "Basic", DataAccess.GetNotificationQueueById(queueId).SessionId }, row[11..]);
+            Assert.Equal(new[] { DateTime.Today.AddDays(3).ToString("yyyy-MM-dd"), "Basic", DataAccess.GetNotificationQueueById(queueId).SessionId }, row[11..]);
         }
 
         [Fact]
