@@ -309,12 +309,12 @@ namespace Torritix.Services.SupportAssist.Notification.Command
             Logger.Info($"DeleteNotificationWhileUninstall");
             try
             {
-                // The test is not the same as in ProcessNotificationBasedOnWindowsVersion:
-                // IsPromanage is not checked, so a Promanage system on build 16299 or later clears
-                // toast history instead of ending UI processes.
+                // The same test as in ProcessNotificationBasedOnWindowsVersion: Commercial and
+                // Promanage systems show the tooltip window, so their UI processes are ended.
                 if (Environment.OSVersion.Version.Major >= 10 &&
                     Environment.OSVersion.Version.Build >= 16299 &&
-                    !ApplicationConfiguration.AppSettings.IsCommercial)
+                    !ApplicationConfiguration.AppSettings.IsCommercial &&
+                    !ApplicationConfiguration.AppSettings.IsPromanage)
                 {
                     ToastNotificationManager.History.Clear(packageId);
                 }
