@@ -85,6 +85,13 @@ namespace Torritix.Services.SupportAssist.Notification
                 {
                     foreach (ClickFeedLogs clickFeed in clickFeedLogs)
                     {
+                        // A newline goes between rows; WriteLine ends the last one, so a
+                        // multi-row batch leaves no blank line in the file.
+                        if (brClickFeedData.Length > 0)
+                        {
+                            brClickFeedData.Append(Environment.NewLine);
+                        }
+
                         // Fourteen tab-separated columns, in the same order as the header written
                         // by WriteCoreClickFeedData. Adding or moving a column here means changing
                         // that header as well.
@@ -103,13 +110,6 @@ namespace Torritix.Services.SupportAssist.Notification
                             GetProperValues(warrantyDetails.ExpiryDate.ToString(), warrantyDetails),
                             GetProperValues(warrantyDetails.DisplayName),
                             clickFeed.sessionid));
-                        // A newline goes after every row, including the last, only when there is
-                        // more than one log. WriteLine then adds one more, so a multi-row batch
-                        // leaves a blank line in the file.
-                        if (clickFeedLogs.Count > 1)
-                        {
-                            brClickFeedData.Append(Environment.NewLine);
-                        }
                     }
                     // The batch is written with isApplicationClose false, so it is appended to
                     // ClickFeed.txt and the file is not renamed.
