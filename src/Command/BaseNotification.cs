@@ -36,15 +36,15 @@ namespace Torritix.Services.SupportAssist.Notification.Command
         public IWebApiClient WebApiClient { get; set; }
 
         /// <summary>
-        /// WorkflowEngineObj property. 
+        /// WorkflowEngineManager property. 
         /// This is used to store the IWorkflowEngineManager object
         /// </summary>
         [Dependency]
         public IWorkflowEngineManager WorkflowEngineManager { get; set; }
 
         /// <summary>
-        /// StorageManagement object.
-        /// This is used to store the IStorageManager object
+        /// DataAccessObj property.
+        /// This is used to store the IDataAccess object
         /// </summary>
         [Dependency]
         public IDataAccess DataAccessObj { get; set; }
@@ -81,15 +81,15 @@ namespace Torritix.Services.SupportAssist.Notification.Command
             bool isDisplayRequired = false;
             // Decides whether a new notification may be shown when a SupportAssistUI instance
             // already exists, by checking each instance's command line through WMI.
-            Process[] pro = Process.GetProcessesByName("SupportAssistUI");
-            if (pro.Length > 0) //UI is Running
+            Process[] processes = Process.GetProcessesByName("SupportAssistUI");
+            if (processes.Length > 0) //UI is Running
             {
-                foreach (Process process in pro)
+                foreach (Process process in processes)
                 {
-                    using (ManagementObjectSearcher qry = new ManagementObjectSearcher("SELECT CommandLine FROM Win32_Process WHERE ProcessId = " + process.Id))
+                    using (ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT CommandLine FROM Win32_Process WHERE ProcessId = " + process.Id))
                     {
                         Logger.Info("PreWin10 Notification : UI Exists");
-                        foreach (ManagementObject item in qry.Get())
+                        foreach (ManagementObject item in searcher.Get())
                         {
                             Logger.Info("PreWin10 Notification :" + item["CommandLine"].ToString().ToLower());
                             if (item["CommandLine"].ToString().ToLower().Contains("command=notify"))
