@@ -69,10 +69,8 @@ namespace Torritix.Services.SupportAssist.Notification.Command
         /// <param name="notificationType">Type of the notification.</param>
         public void CreateNotification(string notificationType)
         {
-            NotificationModel notificationModel = null;
-
             // Call a method to save the Notification method to Notification Queue which will return the notification model that we got saved.
-            notificationModel = DataAccessObj.SaveNotificationQueue(notificationType, false);
+            NotificationModel notificationModel = DataAccessObj.SaveNotificationQueue(notificationType, false);
 
             // A null model means the queue save failed; with no QueueId there is nothing to
             // update, so processing stops here.
@@ -117,7 +115,7 @@ namespace Torritix.Services.SupportAssist.Notification.Command
                     // The helper exe must pass signature and subject validation before it is
                     // launched; on failure nothing is shown, the queue status is not touched and
                     // no click-feed entry is written.
-                    bool certificateValidationSucceeded = CertificateUtility.ValidateCertificateSignatureAndSubject(Path.Combine(AppDomain.CurrentDomain.BaseDirectory + "SupportAssistAppWire.exe"), null);
+                    bool certificateValidationSucceeded = CertificateUtility.ValidateCertificateSignatureAndSubject(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SupportAssistAppWire.exe"), null);
                     if (certificateValidationSucceeded)
                     {
                         string idleTimeValue = DataAccessObj.GetAppSettingValue(EAppSetting.IdleTimeValue);
@@ -147,10 +145,8 @@ namespace Torritix.Services.SupportAssist.Notification.Command
                         // The queue status is written before the launch, so it reads as shown or
                         // delayed even when the launch fails; only the click-feed entry depends on
                         // isLaunched.
-                        bool isLaunched = ServiceWindowLauncher.LaunchUwpApp(Path.Combine(AppDomain.CurrentDomain.BaseDirectory + "SupportAssistAppWire.exe"), " " + strUWPAppCommandLine);
-                        // The non-short-circuit & still evaluates as a plain logical AND here,
-                        // because both operands are already computed booleans.
-                        if (isClickFeedRequired & isLaunched)
+                        bool isLaunched = ServiceWindowLauncher.LaunchUwpApp(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SupportAssistAppWire.exe"), " " + strUWPAppCommandLine);
+                        if (isClickFeedRequired && isLaunched)
                         {
                             this.WriteNotificationActionToLog(notificationInfo);
                         }
@@ -163,7 +159,7 @@ namespace Torritix.Services.SupportAssist.Notification.Command
                     // The legacy path checks priority first, so a notification is not shown while
                     // one of higher priority is already running.
                     bool isValidNotification = this.IsValidForNotification(notificationInfo);
-                    Logger.Info(string.Format("IsValid Notification according to priority: " + isValidNotification));
+                    Logger.Info("IsValid Notification according to priority: " + isValidNotification);
                     if (isValidNotification)
                     {
                         // Invoke method to update Notification Queue Table.
@@ -199,17 +195,17 @@ namespace Torritix.Services.SupportAssist.Notification.Command
             // A PersistanceDuration of 1 or more stores DelayShown with isShownToUser false, so
             // the entry stays open for a later showing; 0 or less stores Shown and true.
             ENotificationStatus status = notificationInfo.PersistanceDuration >= 1 ? ENotificationStatus.DelayShown : ENotificationStatus.Shown;
-            bool isShownToUser = notificationInfo.PersistanceDuration >= 1 ? false : true;
+            bool isShownToUser = notificationInfo.PersistanceDuration < 1;
 
             // Invoke method to update Notification Queue Table.
-            bool status1 = DataAccessObj.UpdateNotificatinQueueStatus(notificationInfo.QueueId, status, isShownToUser, true);
+            bool isUpdated = DataAccessObj.UpdateNotificatinQueueStatus(notificationInfo.QueueId, status, isShownToUser, true);
 
-            if (status1 == false)
+            if (!isUpdated)
             {
                 Logger.Info(string.Format("Db update is not succeeded for notification QueueId {0}", notificationInfo.QueueId));
             }
 
-            return status1;
+            return isUpdated;
         }
 
         /// <summary>
@@ -306,7 +302,7 @@ namespace Torritix.Services.SupportAssist.Notification.Command
         /// <returns>Task</returns>
         public async Task DeleteNotificationWhileUninstall()
         {
-            Logger.Info($"DeleteNotificationWhileUninstall");
+            Logger.Info("DeleteNotificationWhileUninstall");
             try
             {
                 // The same test as in ProcessNotificationBasedOnWindowsVersion: Commercial and
@@ -320,11 +316,11 @@ namespace Torritix.Services.SupportAssist.Notification.Command
                 }
                 else
                 {
-                    Process[] processName = Process.GetProcessesByName("SupportAssistUI");
-                    if (processName.Length != 0)
+                    Process[] processes = Process.GetProcessesByName("SupportAssistUI");
+                    if (processes.Length != 0)
                     {
                         Logger.Info("Killing existing PreWin10 Notification");
-                        foreach (Process process in processName)
+                        foreach (Process process in processes)
                         {
                             // The WMI query only reads the command line so it can be logged; the
                             // process is ended once for each result row returned.
