@@ -160,12 +160,12 @@ namespace Torritix.Services.SupportAssist.Notification
         /// Add data to clickfeed file. Click event information will be captured in txt file with Tab 
         /// seperated values.
         /// </summary>
-        /// <param name="jsonData"></param>
-        public static bool WriteCoreClickFeedData(string jsonData, bool isApplicationClose)
+        /// <param name="clickFeedData"></param>
+        public static bool WriteCoreClickFeedData(string clickFeedData, bool isApplicationClose)
         {
             try
             {
-                if (string.IsNullOrEmpty(jsonData))
+                if (string.IsNullOrEmpty(clickFeedData))
                 {
                     return false;
                 }
@@ -183,15 +183,12 @@ namespace Torritix.Services.SupportAssist.Notification
                 {
                     if (!isFileExist)
                     {
-                        // The header goes only into a newly created file. The Encoding.UTF8
-                        // argument is only a format argument with no matching placeholder, so it
-                        // does not change the encoding.
+                        // The header goes only into a newly created file.
                         txtFile.Write(string.Format("{0}{1}",
                                     "service_tag\tplatform\tutc_timestamp\tfull_version_number\tpage\tpage_section\tdetails1\tdetails2\tos\tos_service_pack\tos_type\twarranty_end_date\tEntitlement\tsession_id",
-                                     Environment.NewLine),
-                                    Encoding.UTF8);
+                                     Environment.NewLine));
                     }
-                    txtFile.WriteLine(jsonData);
+                    txtFile.WriteLine(clickFeedData);
                     txtFile.Close();
                 }
 
@@ -205,7 +202,7 @@ namespace Torritix.Services.SupportAssist.Notification
                     {
                         // If a file with the target name already exists it is deleted first,
                         // because File.Move throws when the destination exists.
-                        if (File.Exists(fileName) == true)
+                        if (File.Exists(fileName))
                         {
                             File.Delete(fileName);
                         }
@@ -267,24 +264,24 @@ namespace Torritix.Services.SupportAssist.Notification
             // Defaults to accepting, so if the helper's signature check fails or the output is
             // unrecognised, notifications are still shown.
             bool isSystemAcceptingNotification = true; //default value
-            ILaunchProcessArguments launchProcessAndReadStdOutput = new LaunchProcessArguments();
+            ILaunchProcessArguments launchProcessArguments = new LaunchProcessArguments();
             // The helper executable is only run after its certificate signature and subject
             // validate.
-            if (CertificateUtility.ValidateCertificateSignatureAndSubject(Path.Combine(Path.Combine(AppDomain.CurrentDomain.BaseDirectory + "SupportAssistAppWire.exe"))))
+            if (CertificateUtility.ValidateCertificateSignatureAndSubject(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SupportAssistAppWire.exe")))
             {
                 ServiceWindowLauncher serviceWindowLauncher = new ServiceWindowLauncher();
-                launchProcessAndReadStdOutput.ExePath = Path.Combine(Path.Combine(AppDomain.CurrentDomain.BaseDirectory + "SupportAssistAppWire.exe"));
-                launchProcessAndReadStdOutput.Arguments = " State";
-                serviceWindowLauncher.LaunchProcessAndReadStdOutput(launchProcessAndReadStdOutput);
-                Logger.Debug("Output value from LaunchProcessAndReadStdOutput method: " + launchProcessAndReadStdOutput.Output);
-                Logger.Info("User Notification State: " + launchProcessAndReadStdOutput.Output + ".");
+                launchProcessArguments.ExePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SupportAssistAppWire.exe");
+                launchProcessArguments.Arguments = " State";
+                serviceWindowLauncher.LaunchProcessAndReadStdOutput(launchProcessArguments);
+                Logger.Debug("Output value from LaunchProcessAndReadStdOutput method: " + launchProcessArguments.Output);
+                Logger.Info("User Notification State: " + launchProcessArguments.Output + ".");
                 // The helper's output is compared to enum names, not numbers. Only NotPresent,
                 // Busy, RunningDirect3dFullScreen and PresentationMode block notifications;
                 // QuietTime, App and any other output count as accepting.
-                bool isNotAccepting = launchProcessAndReadStdOutput.Output == UserNotificationState.NotPresent.ToString() ||
-                   launchProcessAndReadStdOutput.Output == UserNotificationState.Busy.ToString() ||
-                   launchProcessAndReadStdOutput.Output == UserNotificationState.RunningDirect3dFullScreen.ToString() ||
-                   launchProcessAndReadStdOutput.Output == UserNotificationState.PresentationMode.ToString();
+                bool isNotAccepting = launchProcessArguments.Output == UserNotificationState.NotPresent.ToString() ||
+                   launchProcessArguments.Output == UserNotificationState.Busy.ToString() ||
+                   launchProcessArguments.Output == UserNotificationState.RunningDirect3dFullScreen.ToString() ||
+                   launchProcessArguments.Output == UserNotificationState.PresentationMode.ToString();
 
                 if (isNotAccepting)
                 {
